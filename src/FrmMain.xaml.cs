@@ -102,7 +102,7 @@ namespace PDF_Downgrader15
             List<String> AllFiles = new List<string>();
             if (isIncludeSubFolder == true)
             {
-                AllFiles = Directory.GetFiles(folder, "*.pdf", SearchOption.AllDirectories).ToList();
+                AllFiles = Directory.GetFiles(folder, "*.pdf", new EnumerationOptions { RecurseSubdirectories = true, AttributesToSkip = 0 }).ToList();
             }
             else
             {
@@ -199,7 +199,12 @@ namespace PDF_Downgrader15
                 UpdateListwithFolder(txtFolder.Text, chkIncludesSubFolder.IsChecked);
                 MessageBox.Show(String.Format($"{toConverted} PDFs have been downgraded to PDF-1.5."), "Information", MessageBoxButton.OK, MessageBoxImage.Information);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                if (Directory.Exists(txtFolder.Text))
+                    UpdateListwithFolder(txtFolder.Text, chkIncludesSubFolder.IsChecked);
+                MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
             
         }
     }
