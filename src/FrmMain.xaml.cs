@@ -51,8 +51,7 @@ namespace PDF_Downgrader15
         /// </summary>
         public void ConfigRead(String key, ref String val)  
         {
-            String str = "";
-            str = PDF_Downgrader15.Properties.Settings.Default[key].ToString();
+            String str = PDF_Downgrader15.Properties.Settings.Default[key].ToString();
             if (str != "")
                 val = str;
         }
@@ -118,9 +117,8 @@ namespace PDF_Downgrader15
                 {
                     using (PdfDocument pd = PdfReader.Open(pdfFile, PdfDocumentOpenMode.ReadOnly))
                     {
-                        String str = pd.Version.ToString();
                         // PDFsharp gives the version times ten, e.g. 17 becomes 1.7.
-                        PDFFiles.Last().PDF_VER = Math.Round(Convert.ToDouble(str) / 10.0, 1);
+                        PDFFiles.Last().PDF_VER = Math.Round(pd.Version / 10.0, 1);
                         PDFFiles.Last().PDF_STATUS = "Ready to Downgrade";
 
                     }
@@ -197,7 +195,7 @@ namespace PDF_Downgrader15
 
                 }
                 UpdateListwithFolder(txtFolder.Text, chkIncludesSubFolder.IsChecked);
-                MessageBox.Show(String.Format($"{toConverted} PDFs have been downgraded to PDF-1.5."), "Information", MessageBoxButton.OK, MessageBoxImage.Information);
+                MessageBox.Show($"{toConverted} PDFs have been downgraded to PDF-1.5.", "Information", MessageBoxButton.OK, MessageBoxImage.Information);
             }
             catch (Exception ex)
             {
